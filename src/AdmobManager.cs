@@ -102,6 +102,7 @@ public class AdmobManager : MonoBehaviour
 
         string appId = androidAppId; // <- Edit Admob Ad ID.
 
+        MobileAds.Initialize(appId);
     }
 
     #region INTERSTITIAL

@@ -315,7 +315,10 @@ public class GameController : MonoBehaviour
 
     void startScene() // <- Invoked for ad.
     {
-        ShowAd();
+        if (!Prefs.Instance.IsNoAdsPurchased)
+        {
+            ShowAd();
+        }
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 

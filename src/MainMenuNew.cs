@@ -401,13 +401,18 @@ public class MainMenuNew : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stays subscribed on the singleton after the video closes.
+    /// Subscribed on the singleton while this menu lives; OnDestroy lets go of it.
     /// </summary>
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
         {
             RewardCoins();
         }
+    }
+
+    void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
     }
 
 }

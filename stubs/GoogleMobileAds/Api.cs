@@ -5,6 +5,17 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
+    public static class MobileAds
+    {
+        internal static string appId;
+
+        public static void Initialize(string appId)
+        {
+            MobileAds.appId = appId;
+            Debug.Log("Ad: SDK initialised for app " + appId);
+        }
+    }
+
     public class AdRequest
     {
         public class Builder
