@@ -115,6 +115,8 @@ public class AdmobManager : MonoBehaviour
         CleanInterstitial();
 
         interstitial = new InterstitialAd(adUnitId);
+        // The next one is requested once the player has closed this one.
+        interstitial.OnAdClosed += (sender, args) => RequestInterstitial();
 
         // Create an empty ad request.
         AdRequest request = new AdRequest.Builder().Build();
@@ -127,14 +129,17 @@ public class AdmobManager : MonoBehaviour
 
     public void ShowInterstitial()
     {
-        // An ad that has not finished loading is not shown. Either way a fresh one is requested
-        // straight after.
+        // An ad that has not finished loading is not shown, and a fresh one is requested straight
+        // after. A shown ad is replaced when it closes.
         if (interstitial.IsLoaded())
         {
             interstitial.Show();
             Debug.Log("Inter Show");
         }
-        RequestInterstitial();
+        else
+        {
+            RequestInterstitial();
+        }
     }
 
     private void CleanInterstitial()

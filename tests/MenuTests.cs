@@ -173,8 +173,12 @@ public class MenuTests : Play
         Assert.Single(UnityEngine.Object.FindObjectsOfType<AdmobManager>());
         Assert.Single(UnityEngine.Object.FindObjectsOfType<MusicController>());
         first.ShowInterstitial();
+        Frame();
         first.ShowInterstitial();
-        Assert.Equal(2, Regex.Matches(Shown(), "interstitial shown").Count);
+        Frame();
+        string shown = Shown();
+        Assert.Equal(2, Regex.Matches(shown, "interstitial closed").Count);
+        Assert.DoesNotContain("torn down", shown);
     }
 
     [Fact]

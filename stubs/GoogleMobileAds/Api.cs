@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api). There is no network: ads load at
-// once, and each Show and Hide prints one line, so a run shows which ad is on screen.
+// once, and each Show, Hide and close prints one line, so a run shows which ad is on screen.
 using System;
 using UnityEngine;
 
@@ -44,17 +44,42 @@ namespace GoogleMobileAds.Api
     public class InterstitialAd
     {
         bool loaded;
+        bool shown;
 
         public InterstitialAd(string adUnitId) { }
 
+        public event EventHandler<EventArgs> OnAdClosed;
+
         public void LoadAd(AdRequest request) => loaded = true;
         public bool IsLoaded() => loaded;
-        public void Destroy() => loaded = false;
 
+        public void Destroy()
+        {
+            loaded = false;
+            if (shown)
+            {
+                shown = false;
+                Debug.Log("Ad: interstitial torn down while shown");
+            }
+        }
+
+        /// <summary>The ad covers the game until the player closes it, at the start of the next frame.</summary>
         public void Show()
         {
             loaded = false;
+            shown = true;
             Debug.Log("Ad: interstitial shown");
+            Engine.nextFrame.Add(Close);
+        }
+
+        void Close()
+        {
+            if (shown)
+            {
+                shown = false;
+                Debug.Log("Ad: interstitial closed");
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            }
         }
     }
 

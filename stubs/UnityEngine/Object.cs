@@ -109,6 +109,8 @@ namespace UnityEngine
         internal static readonly List<(MonoBehaviour by, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         internal static readonly List<(MonoBehaviour by, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
         internal static bool loading;
+        // Run at the start of the next frame: a stand-in SDK's own screen closing meanwhile.
+        internal static readonly List<Action> nextFrame = new List<Action>();
         const float frame = 0.0625f;
 
         static IEnumerable<GameObject> Tree(GameObject g) => new[] { g }.Concat(g.children.SelectMany(Tree));
@@ -186,6 +188,7 @@ namespace UnityEngine
             roots.ToList().ForEach(Destroy);
             invokes.Clear();
             routines.Clear();
+            nextFrame.Clear();
             Time.timeScale = 1;
         }
 
@@ -195,6 +198,9 @@ namespace UnityEngine
             for (float played = 0; played < seconds; played += frame)
             {
                 Time.time += frame * Time.timeScale;
+                List<Action> due = new List<Action>(nextFrame);
+                nextFrame.Clear();
+                due.ForEach(action => action());
                 foreach (Component c in Loaded().Where(c => c.enabled && !c.started))
                 {
                     c.started = true;
