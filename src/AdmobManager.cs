@@ -60,9 +60,9 @@ public class AdmobManager : MonoBehaviour
     /// </summary>
     internal void RequestBanner()
     {
-        string androidBannerUnitId = androidBannerId;       // <- Edit Admob banner ID.
+        string bannerUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? iosBannerId : androidBannerId;       // <- Edit Admob banner ID.
 
-        bannerView = new BannerView(androidBannerUnitId, AdSize.Banner, bannerPosition);
+        bannerView = new BannerView(bannerUnitId, AdSize.Banner, bannerPosition);
 
         // Create an empty ad request.
         AdRequest request = new AdRequest.Builder().Build();
@@ -100,7 +100,7 @@ public class AdmobManager : MonoBehaviour
     void Initialize()
     {
 
-        string appId = androidAppId; // <- Edit Admob Ad ID.
+        string appId = Application.platform == RuntimePlatform.IPhonePlayer ? iosAppId : androidAppId; // <- Edit Admob Ad ID.
 
         MobileAds.Initialize(appId);
     }
@@ -108,7 +108,7 @@ public class AdmobManager : MonoBehaviour
     #region INTERSTITIAL
     private void RequestInterstitial()
     {
-        string adUnitId = androidInterstitialId;    // <- Edit Admob interstitial ID.
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? iosInterstitialId : androidInterstitialId;    // <- Edit Admob interstitial ID.
 
 
         // The old interstitial is destroyed before it is replaced, so only one is held at a time.
