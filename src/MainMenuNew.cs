@@ -221,9 +221,7 @@ public class MainMenuNew : MonoBehaviour {
                 cashtext.text = cash.ToString();
             }
             else {
-                string msgHeading = "INFO!";
-                string msgDescription = "You need more cash";
-                showPopMsg(msgHeading, msgDescription);
+                showPopMsg("INFO!", "You need more cash");
             }
         }
     }
@@ -254,9 +252,7 @@ public class MainMenuNew : MonoBehaviour {
         // non-zero, and GetInt returns 0 for a missing key, so unplayed levels stay locked.
         if (level != 1 && PlayerPrefs.GetInt("complete" + level) == 0)
         {
-            string msgHeading = "LOCKED!";
-            string msgDescription = "Clear the previous levels first";
-            showPopMsg(msgHeading, msgDescription);
+            showPopMsg("LOCKED!", "Clear the previous levels first");
             return;
         }
 
@@ -291,10 +287,7 @@ public class MainMenuNew : MonoBehaviour {
 
     public void Rateus() {
         SoundController.Sound.Click();
-        string url = string.Empty;
-        url = "https://play.google.com/store/apps/details?id=" + Application.identifier;
-
-        Application.OpenURL(url);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=" + Application.identifier);
     }
 
     public void MoreGames() {
@@ -360,9 +353,7 @@ public class MainMenuNew : MonoBehaviour {
         Prefs.Instance.CurrentCash += rewardedCoins;
         btnWatchRewardedAd.SetActive(false);
 
-        string msgHeading = "CONGRATULATIONS!";
-        string msgDescription = "Your reward have been added successfully";
-        showPopMsg(msgHeading, msgDescription);
+        showPopMsg("CONGRATULATIONS!", "Your reward have been added successfully");
     }
 
     public void ShowRewardedAd()
@@ -405,9 +396,7 @@ public class MainMenuNew : MonoBehaviour {
     /// </summary>
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        {
-            RewardCoins();
-        }
+        RewardCoins();
     }
 
     void OnDestroy()
