@@ -358,7 +358,7 @@ public class MainMenuNew : MonoBehaviour {
 
     public void ShowRewardedAd()
     {
-        showAdd(rewardBasedVideo);
+        showRewardedVideo(rewardBasedVideo);
     }
 
     /// <summary>
@@ -379,7 +379,7 @@ public class MainMenuNew : MonoBehaviour {
         this.rewardBasedVideo.LoadAd(request, adUnitId);
     }
 
-    private void showAdd(RewardBasedVideoAd rewardBasedVideo)
+    private void showRewardedVideo(RewardBasedVideoAd rewardBasedVideo)
     {
         if (rewardBasedVideo.IsLoaded())
         {
