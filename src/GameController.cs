@@ -147,11 +147,9 @@ public class GameController : MonoBehaviour
         healthText.text = hp.ToString();
 
         // Shown as magazine then reserve, e.g. 12 \ 90.
-        string ammoString = bulletsLeft.ToString() + " \\ " + ammoLeft.ToString();
-        ammo_bulletsText.text = ammoString;
+        ammo_bulletsText.text = bulletsLeft.ToString() + " \\ " + ammoLeft.ToString();
 
-        ammoString = deadEnemies.ToString() + " \\ " + totalEnemies.ToString();
-        enemiesText.text = ammoString;
+        enemiesText.text = deadEnemies.ToString() + " \\ " + totalEnemies.ToString();
 
         // make text red when low
         if (ammoLeft <= 10) ammo_bulletsText.color = Color.red;
